@@ -1,0 +1,14 @@
+using System.Windows.Forms;
+
+namespace ABECostMapper
+{
+    class Test
+    {
+        public Test()
+        {
+            // This only constructs the objects and keeps no result.
+            ZyqadObjectCollector zzz = new ZyqadObjectCollector();
+            ZyqadObject jjj = new ZyqadObject();
+        }
+    }
+}

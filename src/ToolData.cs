@@ -1,0 +1,86 @@
+namespace ABECostMapper
+{
+    /// <summary>
+    /// Describes one cost tool. Name is the interface name, Server is the server object name, and
+    /// Input and Results name the input and results interfaces.
+    /// </summary>
+    public class ToolData
+    {
+        private string Interface_Renamed;
+        private bool ExpandFlag;
+        private string ActiveXObj;
+        private string InputName;
+        private string ResultsName;
+
+        public ToolData()
+        {
+            Interface_Renamed = "";
+            ExpandFlag = false;
+            ActiveXObj = "";
+            InputName = "";
+            ResultsName = "";
+        }
+        public string Name
+        {
+            get
+            {
+                return Interface_Renamed;
+            }
+            set
+            {
+                Interface_Renamed = value;
+            }
+        }
+
+        /// <summary>
+        /// False by default. Set by the caller only.
+        /// </summary>
+        public bool CanExpand
+        {
+            get
+            {
+                return ExpandFlag;
+            }
+            set
+            {
+                ExpandFlag = value;
+            }
+        }
+
+        public string Server
+        {
+            get
+            {
+                return ActiveXObj;
+            }
+            set
+            {
+                ActiveXObj = value;
+            }
+        }
+
+        public string InputInterface
+        {
+            get
+            {
+                return InputName;
+            }
+            set
+            {
+                InputName = value;
+            }
+        }
+
+        public string ResultsInterface
+        {
+            get
+            {
+                return ResultsName;
+            }
+            set
+            {
+                ResultsName = value;
+            }
+        }
+    }
+}

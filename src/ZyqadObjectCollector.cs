@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace ABECostMapper
+{
+    internal class ZyqadObjectCollector
+    {
+        private Dictionary<int, ZyqadObject> zyqadObjects;
+
+        public ZyqadObjectCollector()
+        {
+            zyqadObjects = new Dictionary<int, ZyqadObject>();
+        }
+
+
+        public int Count
+        {
+            // property to get the number of objects
+            get
+            {
+                return zyqadObjects.Count();
+            }
+        }
+
+
+        public ZyqadObject this[int index]
+        {
+            // property to get objects by index
+            get
+            {
+                try
+                {
+                    // A missing key is reported in a message box and yields null.
+                    return zyqadObjects[index];
+                }
+                catch (Exception e)
+                {
+                    MessageBox.Show("Error to get element by Item from ZyqadObjectCollector" + e, "ZyqadObjectCollector exception", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return null;
+                }
+            }
+        }
+
+        public ZyqadObject GetObjectByDisplayName(string strDisplayName)
+        {
+            // If not found, return null
+            ZyqadObject ZyqObj = new ZyqadObject();
+            // The object created above is discarded; when nothing matches, the method returns
+            // null.
+            ZyqObj = null;
+
+            // This returns the first match only; duplicate names are not detected.
+            foreach(KeyValuePair<int, ZyqadObject> item in zyqadObjects)
+            {
+                if(item.Value.DisplayName == strDisplayName)
+                {
+                    ZyqObj = item.Value;
+                    break;
+                }
+            }
+
+            return ZyqObj;
+        }
+
+
+        public void Remove(string index)
+        {
+            zyqadObjects.Remove(Convert.ToInt32(index));
+        }
+
+
+        public ZyqadObject Create(string strName, string strClassName, string strOID)
+        {
+            // Creates, sets and returns a new object.
+
+            ZyqadObject q = new ZyqadObject();
+            // Keys come from the count plus 1, so after a Remove a new key can collide with a
+            // remaining one and Add throws.
+            string strKey = (zyqadObjects.Count() + 1).ToString();
+            // Frame holds the database object id as a string; an empty value marks the object as
+            // new when writing.
+            q.Frame = strOID;
+            q.Name = strName;
+            q.ClassName = strClassName;
+            q.DisplayName = strName;
+            q.Key = strKey;
+
+            zyqadObjects.Add(Convert.ToInt32(strKey), q);
+            return q;
+        }
+
+
+
+    } //class ends
+
+}//namespace
