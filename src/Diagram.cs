@@ -5,6 +5,20 @@ using System.Collections.Generic;
 namespace ABECostMapper
 {
     /// <summary>
+    /// Root of the check results: the diagrams, graphics and connectivities that were checked.
+    /// </summary>
+    [XmlRoot("Check")]
+    public class Check
+    {
+        [XmlElement("Diagram")]
+        public List<Diagram> Diagram { get; set; }
+        [XmlElement("Graphic")]
+        public List<Graphic> Graphic { get; set; }
+        [XmlElement("Connectivity")]
+        public List<Connectivity> Connectivity { get; set; }
+    }
+
+    /// <summary>
     /// One node of the diagram check results read by XmlSerializer; attribute and element names
     /// must match the XML produced by the check.
     /// </summary>

@@ -14,6 +14,11 @@ namespace ABECostMapper
   /// </summary>
   internal class MappedObject
   {
+        public const short ACTION_MAPPED_EXISTING = 0;
+        public const short ACTION_CREATE_ICARUS_OBJECT_NOT_MAPPING = 1;
+        public const short ACTION_CREATE_ZYQAD_OBJECT_NOT_MAPPING = 2;
+        public const short ACTION_XFER = 3;
+
         private string m_strZyqadName; 	//  Name of Zyqad Object
         private string m_strCostName; 	   //  Name of Cost Element
         private string m_strMapKey; 	      //  Hash Key for the MapCollection Object

@@ -5,7 +5,7 @@ using AZCMappingSvcs;
 using AZCGenericSvcs;
 using ABEITSServer;
 using System.Linq;
-using CostMapper;
+using static ABECostMapper.CostMapper;
 
 namespace ABECostMapper
 {
