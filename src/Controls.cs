@@ -693,9 +693,6 @@ namespace ABECostMapper
                 }
                 else if (CostMapper.g_nTransferDirection == CostMapper.enumXferDirection.ImportToZyqad)
                 {
-                    // On import, the name is added twice to the target list: once as plain text
-                    // and once with its key.
-                    AddToListboxHoriScroll(lstEquipmentTargetObjects, m_strDbName, 0);
                     Utilities.AddListBoxItem(lstEquipmentTargetObjects, m_strDbName, System.Convert.ToInt32(strCostColKey2));
                 }
                 RenameCostObjectRet = false;

@@ -78,6 +78,7 @@ namespace ABECostMapper
                 {
                     vShortPath.Add(Mode.ShortPath);
                 }
+                CostMapper.g_objCostPrograms = vShortPath;
             }
 
             // The hive is reset to HiveAll on both paths so later lookups through this key are not

@@ -118,9 +118,7 @@ namespace ABECostMapper
                 if (upperBound > 0)
                 {
 
-                    // The loop stops before upperBound, so the row at the upper bound is never
-                    // read.
-                    for (int i = arrResults.GetLowerBound(0); i < upperBound; i++)
+                    for (int i = arrResults.GetLowerBound(1); i <= upperBound; i++)
                     {
                         string pValue;
                         DataObject refNewDataObject;
