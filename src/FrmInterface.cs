@@ -46,7 +46,9 @@ namespace ABECostMapper
 
             lstEquipmentSourceObjects.SetBounds(10, 150, 180, 270);
             lstEquipmentTargetObjects.SetBounds(200, 150, 180, 270);
-            lvwEquipmentMapped.View = View.List;
+            lvwEquipmentMapped.View = View.Details;
+            lvwEquipmentMapped.HeaderStyle = ColumnHeaderStyle.None;
+            lvwEquipmentMapped.Columns.Add("Mapped", 355);
             lvwEquipmentMapped.CheckBoxes = true;
             lvwEquipmentMapped.SetBounds(390, 150, 380, 270);
 
