@@ -181,15 +181,7 @@ namespace ABEITSServer
                 if (input == null)
                 {
                     input = new XElement("Input", new XAttribute("Name", inputName));
-                    XElement lastInput = item.Elements("Input").LastOrDefault();
-                    if (lastInput != null)
-                    {
-                        lastInput.AddAfterSelf(input);
-                    }
-                    else
-                    {
-                        item.AddFirst(input);
-                    }
+                    item.Add(input);
                 }
                 input.Value = data[i + 1];
                 input.SetAttributeValue("Units", data[i + 2]);

@@ -26,7 +26,7 @@ namespace AZCMappingSvcs
         public int CreateCase(AZWorkspace ws, string name)
         {
             int id = NextID(ws.Data.Elements("Case"), "ID");
-            AddAfterLast(ws.Data, new XElement("Case", new XAttribute("ID", id), new XAttribute("Name", name)));
+            ws.Data.Add(new XElement("Case", new XAttribute("ID", id), new XAttribute("Name", name)));
             ws.Save();
             return id;
         }
@@ -108,7 +108,7 @@ namespace AZCMappingSvcs
                         new XAttribute("OID", NextID(ws.Data.Elements("Object"), "OID")),
                         new XAttribute("Name", dbName),
                         new XAttribute("Class", zyqadClasses[0]));
-                    AddAfterLast(ws.Data, obj);
+                    ws.Data.Add(obj);
                 }
             }
             else
@@ -210,20 +210,6 @@ namespace AZCMappingSvcs
         private static int NextID(IEnumerable<XElement> elements, string idAttr)
         {
             return elements.Select(e => (int)e.Attribute(idAttr)).DefaultIfEmpty(0).Max() + 1;
-        }
-
-        // Keeps elements of one kind together: adds after the last sibling of the same name.
-        private static void AddAfterLast(XElement root, XElement element)
-        {
-            XElement last = root.Elements(element.Name).LastOrDefault();
-            if (last == null)
-            {
-                root.Add(element);
-            }
-            else
-            {
-                last.AddAfterSelf(element);
-            }
         }
 
         // The check XML: one Graphic for the object, holding an AZError when the write failed.
