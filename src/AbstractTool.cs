@@ -171,8 +171,8 @@ namespace ABECostMapper
             {
                 InitReaderRtn = m_objReader.InitReader(ProjName, ScenName);
                 int count = m_objReader.Count();
-                // This throws if no tool was selected, but InitReaderRtn already holds the
-                // reader's code by then, so the catch does not reset the reader.
+                // This throws if no tool was selected; the catch then reports it and resets the
+                // reader.
                 string strName = m_objSelectedTool.Server;
                 if (InitReaderRtn == 1)
                 {
@@ -191,10 +191,9 @@ namespace ABECostMapper
             }
             catch (Exception ex)
             {
-                // Only a failure before InitReader returned, or a -1 return, discards the reader.
-                // After that, Item, UniqueID and the other index accessors return "" instead of
-                // throwing.
-                if ((InitReaderRtn == -2) || (InitReaderRtn == -1))
+                // A failure before InitReader returned, or after it returned -1 or 1, discards
+                // the reader, so Init does not report an open tool that failed to load.
+                if ((InitReaderRtn == -2) || (InitReaderRtn == -1) || (InitReaderRtn == 1))
                 {
 
                     string sTmp = "Failed cost automation objects,Please check your costing installation";
@@ -366,11 +365,10 @@ namespace ABECostMapper
                 string Type = oRegisteredTools.GetType().ToString();
                 objToolData = new ToolData();
 
-                // Get server name
-                strSubKey = "Icaurs";
+                // Get server name: each program reads its own subkey, the last part of its
+                // ShortPath. Name and Server both come from its "Server" value.
+                strSubKey = oRegisteredTools.ToString().Split('\\').Last();
 
-                // Every iteration reads the same subkey, so Name and Server both come from the
-                // "Server" value and are the same for each program.
                 strName = CostMapper.g_objSettings.SubKey[strSubKey].Value["Server"];
                 objToolData.Name = strName;
                 strName = CostMapper.g_objSettings.SubKey[strSubKey].Value["Server"];

@@ -20,10 +20,10 @@ namespace ABECostMapper
         [STAThread]
         public static void Main(string[] args)
         {
-            if (args.Length != 0)
+            if (args.Length > 1)
             {
-                // When any argument is given, both the project and the scenario are required; a
-                // single argument throws IndexOutOfRange on args[1].
+                // Both the project and the scenario are required; with fewer the defaults below
+                // are used.
                 g_Proyect = args[0];
                 g_ScenName = args[1];
             }
@@ -210,12 +210,12 @@ namespace ABECostMapper
             sString = sString.Substring(sString.Length - (StringLength - ch));
             sString = sString.Trim();
             StringLength = sString.Length;
-            // The first word after the arrow is dropped as the simulator name, so the right part
-            // begins at the second word.
+            // The word cut here is the "-->" kept by the cut above, so the right part begins
+            // after the arrow.
             ch = sString.IndexOf(" ", 0) + 1;     // strip out simulator
             sString = sString.Substring(sString.Length - (StringLength - ch));
             StringLength = sString.Length;
-            // For example, "A --> Sim B (New)" gives Left "A", Right "B" and NewFlag true.
+            // For example, "A --> B (New)" gives Left "A", Right "B" and NewFlag true.
             ch = sString.IndexOf(" (New)", 0) + 1;
             if (ch > 0)
             {
