@@ -115,10 +115,10 @@ namespace ABECostMapper
                     nAction = m.Action;
                     strZyqadColKey = m.ZyqadCollectionKey;
                     strToolCollKey = m.ToolCollectionKey;
-                    // Both keys must parse as integers and exist in their collectors. The
-                    // create-only actions below still resolve both names before branching.
-                    strMapName = g_objZyqadObjects[Convert.ToInt32(strZyqadColKey)].DisplayName;
-                    strDbName = g_objToolObjects[Convert.ToInt32(strToolCollKey)].DisplayName;
+                    // A key must parse as an integer and exist in its collector; the empty partner
+                    // key of a create-only action gives an empty name.
+                    strMapName = strZyqadColKey == "" ? "" : g_objZyqadObjects[Convert.ToInt32(strZyqadColKey)].DisplayName;
+                    strDbName = strToolCollKey == "" ? "" : g_objToolObjects[Convert.ToInt32(strToolCollKey)].DisplayName;
                     if (nAction == MappedObject.ACTION_MAPPED_EXISTING)
                     {
                         // When the direction is Unset, no branch runs, and the item is added with
@@ -531,6 +531,7 @@ namespace ABECostMapper
                 
                 sNewName = frmInput.DefaultValue.Trim();
             }
+            frmInput.Dispose();
 
             // Cancel, blank input or an unchanged name does nothing.
             if ((sNewName == "") || (sNewName == m_strDbName))
@@ -636,7 +637,7 @@ namespace ABECostMapper
 
                     GetColKeysFromMappedListView(lstItem, ref strZyqadColKey2, ref strCostColKey);
 
-                    if (CostMapper.g_nTransferDirection == CostMapper.enumXferDirection.ExportFromZyqad)
+                    if (CostMapper.g_nTransferDirection == CostMapper.enumXferDirection.ExportFromZyqad && strCostColKey != "")
                     {
                         Utilities.AddListBoxItem(lstEquipmentTargetObjects, m_strCostName, System.Convert.ToInt32(strCostColKey));
                     }
@@ -691,7 +692,7 @@ namespace ABECostMapper
                     Utilities.AddListBoxItem(lstEquipmentSourceObjects, m_strDbName, System.Convert.ToInt32(strZyqadColKey));
 
                 }
-                else if (CostMapper.g_nTransferDirection == CostMapper.enumXferDirection.ImportToZyqad)
+                else if (CostMapper.g_nTransferDirection == CostMapper.enumXferDirection.ImportToZyqad && strCostColKey2 != "")
                 {
                     Utilities.AddListBoxItem(lstEquipmentTargetObjects, m_strDbName, System.Convert.ToInt32(strCostColKey2));
                 }

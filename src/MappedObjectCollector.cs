@@ -146,8 +146,8 @@ namespace ABECostMapper
                 }
                 // Initialize key
                 objNewMap.Key = strKey;
-                // Throws on a duplicate key. The catch then removes strKey, which deletes the
-                // existing pair that already held that key.
+                // Throws on a duplicate key. The catch then keeps the pair that already held
+                // that key and links the objects back to it.
                 colMappedObjects.Add(strKey, objNewMap);
 
                 return objNewMap;
@@ -155,7 +155,8 @@ namespace ABECostMapper
             catch (Exception ex)
             {
                 System.Windows.Forms.MessageBox.Show("Error to get element by Item from ZyqadObjectCollector" + ex, "ZyqadObjectCollector exception", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
-                colMappedObjects.Remove(strKey);
+                if (objTool != null) { objTool.MappedObject = this[strKey]; }
+                if (objZyqad != null) { objZyqad.MappedObject = this[strKey]; }
                 return null;
             }
         }
@@ -169,6 +170,7 @@ namespace ABECostMapper
               {
                 colMappedObjects.Remove(strOldKey);
                 colMappedObjects.Add(strNewKey, objOld);
+                objOld.Key = strNewKey;
               }
         }
         /// <summary>

@@ -90,10 +90,9 @@ namespace ABECostMapper
         {
             // Creates, sets and returns a new object.
             ToolObject p = new ToolObject();
-            // Keys run from 1 and come from the current count, so after a Remove the next Create
-            // can reuse a key still in use and Add throws; with keys 1,2,3 and 2 removed, the next
-            // key is "3".
-            string strKey = (toolObjects.Count() + 1).ToString();
+            // Keys run from 1 and follow the highest key in use, so a key freed by a Remove is
+            // not reused; with keys 1,2,3 and 2 removed, the next key is "4".
+            string strKey = (toolObjects.Keys.DefaultIfEmpty().Max() + 1).ToString();
 
             p.Name = strTagNumber;
             p.ClassName = strClassName;

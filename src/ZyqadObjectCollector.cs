@@ -76,9 +76,9 @@ namespace ABECostMapper
             // Creates, sets and returns a new object.
 
             ZyqadObject q = new ZyqadObject();
-            // Keys come from the count plus 1, so after a Remove a new key can collide with a
-            // remaining one and Add throws.
-            string strKey = (zyqadObjects.Count() + 1).ToString();
+            // Keys follow the highest key in use, so after a Remove a new key does not collide
+            // with a remaining one.
+            string strKey = (zyqadObjects.Keys.DefaultIfEmpty().Max() + 1).ToString();
             // Frame holds the database object id as a string; an empty value marks the object as
             // new when writing.
             q.Frame = strOID;

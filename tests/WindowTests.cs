@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Xunit;
 
 namespace ABECostMapper.Tests
@@ -14,6 +15,22 @@ namespace ABECostMapper.Tests
             Assert.Equal(2, Window.g_objAbstractTool.ToolCount);
             Assert.Equal(1, CostMapper.g_nLoadOption);
             Assert.Equal(CostMapper.enumCostInputValues.OverWriteNull, CostMapper.g_nCostInputValuesOption);
+        }
+
+        [Fact]
+        public void EachCostProgramIsRegisteredFromItsOwnKey()
+        {
+            string strSettings = Path.Combine(DataFolder, "Settings.xml");
+            XDocument objSettings = XDocument.Load(strSettings);
+            objSettings.Descendants("Key").Single(k => (string)k.Attribute("Name") == "CostPrograms")
+                       .Add(new XElement("Key", new XAttribute("Name", "Other"), new XElement("Value", new XAttribute("Name", "Server"), "Other.Reader")));
+            objSettings.Save(strSettings);
+
+            CostMapper.g_objSettings = Utilities.InitialiseSettings();
+            AbstractTool objAbstractTool = new AbstractTool();
+
+            Assert.Equal(3, objAbstractTool.ToolCount);
+            Assert.Equal("Other.Reader", ((ToolData)objAbstractTool.ItemTool("Other.Reader")).Server);
         }
 
         [Theory]
@@ -108,6 +125,28 @@ namespace ABECostMapper.Tests
 
             new Controls().ValidateMappedObjectSet(Window.lvwEquipmentMapped, Window.g_objMappedObjects, Window.g_objZyqadObjects, Window.g_objToolObjects);
             Assert.Equal(MappedObject.ACTION_CREATE_ICARUS_OBJECT_NOT_MAPPING, Window.g_objMappedObjects["3|"].Action);
+
+            ListView lvwMapped = new ListView();
+            new Controls().AddToMappedListBox(Window.g_objMappedObjects, lvwMapped, Window.g_objZyqadObjects, Window.g_objToolObjects);
+            Assert.Contains("P-201 --> P-201 (New)", lvwMapped.Items.Cast<ListViewItem>().Select(i => i.Text));
+        }
+
+        [Fact]
+        public void ANewObjectAfterARemoveGetsAKeyOfItsOwn()
+        {
+            ToolObjectCollector colTools = new ToolObjectCollector();
+            ZyqadObjectCollector colZyqad = new ZyqadObjectCollector();
+            foreach (string strName in new[] { "A", "B", "C" })
+            {
+                colTools.Create(strName, strName, strName, "CENTRIF PUMP", "");
+                colZyqad.Create(strName, "Pump", "1");
+            }
+            colTools.Remove("2");
+            colZyqad.Remove("2");
+
+            Assert.Equal("4", colTools.Create("D", "", "D", "CENTRIF PUMP", "", true).Key);
+            Assert.Equal("4", colZyqad.Create("D", "Pump", "").Key);
+            Assert.Equal("C", colTools[3].DisplayName);
         }
 
         [Fact]
