@@ -50,7 +50,7 @@ namespace ABECostMapper
             { return "PfdFail"; }
             else if (AZWarning.Count > 0)
             { return "Warn"; }
-            else { return "PfdFail"; }
+            else { return "Pfd"; }
         }
 
         /// <summary>
@@ -73,8 +73,7 @@ namespace ABECostMapper
     }
 
     /// <summary>
-    /// Same shape and XML mapping as Diagram, but a clean graphic shows the "Pfd" image and the
-    /// node text is the bare Name.
+    /// Same shape, XML mapping and images as Diagram, but the node text is the bare Name.
     /// </summary>
     public class Graphic
     {

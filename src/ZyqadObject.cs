@@ -235,6 +235,7 @@ namespace ABECostMapper
             catch (Exception)
             {
                 //Logging error messages are managed by Import and Updated Icarus.
+                l_bCancelled = false;
             }
 
             colObjects = null;
@@ -294,6 +295,7 @@ namespace ABECostMapper
                 frmPromptVal.DisplayResults(ref colPrompt);
 
                 frmPromptVal.ShowDialog();
+                frmPromptVal.Dispose();
 
                 // The user has to confirm and have something selected. Otherwise the whole write
                 // is cancelled, including the values already queued in colObjects.
@@ -304,10 +306,9 @@ namespace ABECostMapper
                     {
                         if (i.Checked)
                         {
-                            // Checked names come from database rows, and the indexer is
-                            // case-sensitive, so a name that differs only in case from the tool
-                            // key throws KeyNotFound.
-                            moveElement = colToolResults[i.Name];
+                            // Checked names come from database rows; the lookup ignores case,
+                            // as the one that found the database row did.
+                            moveElement = Utilities.FindObjectIter(i.Name, colToolResults);
                             colObjects.Add(i.Name, moveElement);                           
                             moveElement = null;
                         }

@@ -423,6 +423,7 @@ namespace ABECostMapper
             }
             catch (Exception e)
             {
+                b_objRename = false;
                 strMsg = "Error renaming object.";
                 Utilities.DisplayAppError(e, strMsg, "ZyqadWorkGroup.RenameObject");
             }
@@ -468,6 +469,7 @@ namespace ABECostMapper
             }
             catch (Exception ex)
             {
+                b_objMapDBName = false;
                 strMsg = "Error unmapig object.";
                 Utilities.DisplayAppError(ex, strMsg, "ZyqadWorkGroup.unmapObject");
             }
@@ -582,7 +584,7 @@ namespace ABECostMapper
             try
             {
                 objWorkSpace = new AZClientTools.AZWorkspaceClass();
-                new AZCMappingSvcs.MainClass();
+                objMappingService = new AZCMappingSvcs.MainClass();
 
                 objWorkSpace.Application = "XLDSE";
                 objWorkSpace.AuthProtocol = "NTLM";
