@@ -19,9 +19,9 @@ namespace ABECostMapper
         private string m_SelectedTool;
         public AbstractTool()
         {
-            Class_Initialize_Renamed();
+            Class_Initialize();
         }
-        private void Class_Initialize_Renamed()
+        private void Class_Initialize()
         {
             // Rebuilt here so that the constructor always starts from an empty tool set.
             m_colTools = new Dictionary<string, ToolData>();

@@ -222,7 +222,7 @@ namespace ABECostMapper
                             }
 
                             // They should not be the same and they should not lose their association!
-                            colMappedObjects.Replace_Renamed(strKey, sEquipKey);
+                            colMappedObjects.Replace(strKey, sEquipKey);
                             lstItem.Name = sEquipKey;
 
                             //Now reset the corresponding objects in the collection so 

@@ -161,7 +161,7 @@ namespace ABECostMapper
             }
         }
         // Replace object with new Key
-        public void Replace_Renamed(string strOldKey, string strNewKey)
+        public void Replace(string strOldKey, string strNewKey)
         {
             // The indexer returns null for an unknown old key, so nothing happens. A duplicate new
             // key throws after the old entry has already been removed, and the pair is lost.

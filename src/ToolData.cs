@@ -6,7 +6,7 @@ namespace ABECostMapper
     /// </summary>
     public class ToolData
     {
-        private string Interface_Renamed;
+        private string InterfaceName;
         private bool ExpandFlag;
         private string ActiveXObj;
         private string InputName;
@@ -14,7 +14,7 @@ namespace ABECostMapper
 
         public ToolData()
         {
-            Interface_Renamed = "";
+            InterfaceName = "";
             ExpandFlag = false;
             ActiveXObj = "";
             InputName = "";
@@ -24,11 +24,11 @@ namespace ABECostMapper
         {
             get
             {
-                return Interface_Renamed;
+                return InterfaceName;
             }
             set
             {
-                Interface_Renamed = value;
+                InterfaceName = value;
             }
         }
 

@@ -633,16 +633,16 @@ namespace ABECostMapper
             char AltEscapeChar = '\\';
             string retVal = "";
 
-            char CurrChar_Renamed = '\0';
+            char CurrChar = '\0';
             // Worked example: a"b becomes a\"b and a\b becomes a\\b.
             for (x = 1; x <= strString.Length; x++)
             {
-                CurrChar_Renamed = strString[x - 1];
-                if (CurrChar_Renamed == EscapeChar || CurrChar_Renamed == AltEscapeChar)
+                CurrChar = strString[x - 1];
+                if (CurrChar == EscapeChar || CurrChar == AltEscapeChar)
                 {
                     retVal += AltEscapeChar.ToString();
                 }
-                retVal += CurrChar_Renamed.ToString();
+                retVal += CurrChar.ToString();
             }
 
             return retVal.Trim();
