@@ -168,8 +168,8 @@ namespace ABECostMapper
         {
             // Dimensions
             string MappedText;
-            string zColKey = "";
-            string icColKey = "";
+            string sLeftName = "";
+            string sRightName = "";
             string sMapItem = "";
             bool bNewDBName = false;
             MappedObject m_oMappedObj;
@@ -187,7 +187,7 @@ namespace ABECostMapper
                     MappedText = lstItem.Text;
                     strKey = lstItem.Name;
                     // Parses the displayed text into the two names and whether it was flagged new.
-                    Utilities.MappedString(MappedText, ref zColKey, ref icColKey, ref bNewDBName);
+                    Utilities.MappedString(MappedText, ref sLeftName, ref sRightName, ref bNewDBName);
 
                     // Rename object only if new DB name (red in display)
                     if (bNewDBName)
@@ -204,7 +204,7 @@ namespace ABECostMapper
 
                         if ((m_oMappedObj != null) && (m_oMappedObj.Action == MappedObject.ACTION_MAPPED_EXISTING))
                         {
-                            sMapItem = zColKey + " --> " + icColKey;
+                            sMapItem = sLeftName + " --> " + sRightName;
                             // The parsed names are put back into the text, not the collection
                             // keys.
                             lstItem.Text = sMapItem;
@@ -419,16 +419,16 @@ namespace ABECostMapper
             string sZyqadColKey = "";
             string sToolColKey = "";
 
-            List<string> validKeys = new List<string>();
+            List<string> invalidKeys = new List<string>();
             // Remove invalid mappings before validating the new mappings.
             foreach (KeyValuePair<string, MappedObject> m_oMappedObj in g_objMappedObjects)
             {
                 if (m_oMappedObj.Value.Action == MappedObject.ACTION_CREATE_ICARUS_OBJECT_NOT_MAPPING || m_oMappedObj.Value.Action == MappedObject.ACTION_CREATE_ZYQAD_OBJECT_NOT_MAPPING)
                 {
-                    validKeys.Add(m_oMappedObj.Key);
+                    invalidKeys.Add(m_oMappedObj.Key);
                 }
             }
-            foreach (string key in validKeys)
+            foreach (string key in invalidKeys)
             {
                 g_objMappedObjects.RemoveItem(key, g_objZyqadObjects, g_objToolObjects);
                 

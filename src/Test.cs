@@ -7,8 +7,8 @@ namespace ABECostMapper
         public Test()
         {
             // This only constructs the objects and keeps no result.
-            ZyqadObjectCollector zzz = new ZyqadObjectCollector();
-            ZyqadObject jjj = new ZyqadObject();
+            ZyqadObjectCollector objZyqadObjects = new ZyqadObjectCollector();
+            ZyqadObject objZyqadObject = new ZyqadObject();
         }
     }
 }

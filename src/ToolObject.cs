@@ -98,7 +98,7 @@ namespace ABECostMapper
       // Values are flattened as name|value|units| for each entry. The trailing "|" makes Split
       // return one extra empty element at the end. A value containing "|" shifts every later
       // field.
-      string [] arrArrArr;
+      string [] arrToolData;
       string strToolData = "";
 
       string strInterface, strClassName, strUniqueID;
@@ -116,11 +116,11 @@ namespace ABECostMapper
 
       /*Create an array out of data string...*/
       sTemp = "|";	/*Added as string to use split method...*/
-      arrArrArr = strToolData.Split(sTemp.ToCharArray() );
+      arrToolData = strToolData.Split(sTemp.ToCharArray() );
 
       //Pass the name of the Component we are interested in
       //Pass the name of the PassPrecalcValues class that contains the data
-      bool result = g_objAbstractTool.Data(ref strUniqueID, strInterface, strClassName, bIsNewFlag, ref arrArrArr, attributeErrors);
+      bool result = g_objAbstractTool.Data(ref strUniqueID, strInterface, strClassName, bIsNewFlag, ref arrToolData, attributeErrors);
 
       // Only a successful write marks the item as existing and stores the new ID. After a failure
       // the next SetData tries to create again.

@@ -178,7 +178,7 @@ namespace ABECostMapper
             int nOid;
             int nFrame;
             Dictionary<string, DataObject> colObjects = new Dictionary<string, DataObject>();
-            bool l_bCancelled = false;
+            bool l_bProceed = false;
 
             try
             {
@@ -188,19 +188,18 @@ namespace ABECostMapper
 
                 colObjects = WriteOptions(ref colResults, ref ToolObj, g_objZyqadWorkgroup, nCaseID);
 
-                // WriteOptions returns null only when the user cancels the prompt. Despite its
-                // name, l_bCancelled is true when writing should go ahead, and it is what this
-                // method returns.
+                // WriteOptions returns null only when the user cancels the prompt. l_bProceed is
+                // true when writing should go ahead, and it is what this method returns.
                 if (colObjects == null)
                 {
-                    l_bCancelled = false;
+                    l_bProceed = false;
                 }
                 else
                 {
-                    l_bCancelled = true;
+                    l_bProceed = true;
                 }
 
-                if (l_bCancelled) //if not cancelled
+                if (l_bProceed) //if not cancelled
                 {
                     #region frm == -1 then set frm = fun WriteWorkspaceObject
                     //Convert the ID accordingly.
@@ -235,11 +234,11 @@ namespace ABECostMapper
             catch (Exception)
             {
                 //Logging error messages are managed by Import and Updated Icarus.
-                l_bCancelled = false;
+                l_bProceed = false;
             }
 
             colObjects = null;
-            return l_bCancelled;
+            return l_bProceed;
 
         } //SetResults ends
 
