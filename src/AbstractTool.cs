@@ -67,7 +67,6 @@ namespace ABECostMapper
             // The indexer throws KeyNotFoundException for an unregistered name and leaves the
             // previous selection in place.
             m_objSelectedTool = m_colTools[strSelectedTool];
-            string strName = m_objSelectedTool.Server;
             m_SelectedTool = m_objSelectedTool.Name;
             return m_SelectedTool;
         }
@@ -362,7 +361,6 @@ namespace ABECostMapper
             // Get the data for each tool
             foreach (object oRegisteredTools in CostMapper.g_objCostPrograms)
             {
-                string Type = oRegisteredTools.GetType().ToString();
                 objToolData = new ToolData();
 
                 // Get server name: each program reads its own subkey, the last part of its

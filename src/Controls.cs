@@ -138,7 +138,7 @@ namespace ABECostMapper
 
                             sEquipKey = strToolCollKey + "|" + strZyqadColKey;
                         }
-                        ListViewItem lstviewOut = lvwBoxMapped.Items.Add(sEquipKey, mappedObjectName, "");
+                        lvwBoxMapped.Items.Add(sEquipKey, mappedObjectName, "");
                     }
                     else if (nAction == MappedObject.ACTION_CREATE_ICARUS_OBJECT_NOT_MAPPING)
                     {
@@ -146,14 +146,14 @@ namespace ABECostMapper
                         // A trailing "|" with an empty target marks an object to be created with
                         // no existing partner.
                         sEquipKey = strToolCollKey + "|";
-                        ListViewItem lstviewOut = lvwBoxMapped.Items.Add(sEquipKey, mappedObjectName, "");
+                        lvwBoxMapped.Items.Add(sEquipKey, mappedObjectName, "");
 
                     }
                     else if (nAction == MappedObject.ACTION_CREATE_ZYQAD_OBJECT_NOT_MAPPING)
                     {
                         mappedObjectName = strMapName + " --> " + strMapName + " (New)";
                         sEquipKey = strZyqadColKey + "|";
-                        ListViewItem lstviewOut = lvwBoxMapped.Items.Add(sEquipKey, mappedObjectName, "");
+                        lvwBoxMapped.Items.Add(sEquipKey, mappedObjectName, "");
 
                     }
                 }
@@ -270,11 +270,10 @@ namespace ABECostMapper
                                       string strDbName, short nLoad, ZyqadObjectCollector g_objZyqadObjects,
                                       ToolObjectCollector g_objToolObjects, MappedObjectCollector g_objMappedObjects)
         {
-            MappedObject objMapped = new MappedObject();
+            MappedObject objMapped;
             bool bCreateNew = false;
 
-            // The object created on the line above is discarded; only the Zyqad object's current
-            // mapping is used.
+            // Only the Zyqad object's current mapping is used.
             objMapped = objZyqadObject.MappedObject;
 
             if (objMapped != null) //items have existing mappings 
@@ -324,7 +323,6 @@ namespace ABECostMapper
         //*******************************************************
 
         {
-            string sListBoxName = lstBox.Name;
             // Remove the item by index number.
             lstBox.Items.RemoveAt(nIndex);
         }
@@ -376,7 +374,6 @@ namespace ABECostMapper
             {
                 // Items are expected to be KeyValuePair<int,string> entries. Any other item type
                 // throws InvalidCastException.
-                var value = ((KeyValuePair<int, string>)lstBox.Items[i_cnt]).Value;
                 keys = Convert.ToString(((KeyValuePair<int, string>)lstBox.Items[i_cnt]).Key);
 
                 // bUpdate picks which collector the list box keys refer to: Zyqad keys when true,

@@ -103,7 +103,6 @@ namespace ABECostMapper
 
       string strInterface, strClassName, strUniqueID;
       bool bIsNewFlag;
-      string sTemp;
       foreach (var col in colData)
       {
           strToolData = strToolData + col.Value.Name  + "|" + col.Value.Value + "|" + col.Value.Units + "|";
@@ -115,8 +114,7 @@ namespace ABECostMapper
       bIsNewFlag = m_bIsNewFlag;
 
       /*Create an array out of data string...*/
-      sTemp = "|";	/*Added as string to use split method...*/
-      arrToolData = strToolData.Split(sTemp.ToCharArray() );
+      arrToolData = strToolData.Split('|');
 
       //Pass the name of the Component we are interested in
       //Pass the name of the PassPrecalcValues class that contains the data

@@ -49,12 +49,10 @@ namespace ABECostMapper
             Key oKey1;
             Key oKey2;
             Globals oGlobal = new GlobalsClass();
-            string sVersion;
             List<object> vShortPath = new List<object>();
 
             oKey1 = (new KeyClass()).SubKey[oGlobal.Version].SubKey["CostPrograms"];
             oKey2 = oKey1;
-            sVersion = Convert.ToString(oGlobal.Version);
 
             //If the key does not exist in the active hive, then assume that it has not been migrated
             //over, so set the hive to be the near level.
@@ -84,7 +82,6 @@ namespace ABECostMapper
             // The hive is reset to HiveAll on both paths so later lookups through this key are not
             // left on the near level.
             oKey1.Hive = Hive.HiveAll;
-            string sHive = Hive.HiveAll.ToString();
 
             return oKey2;
         }//InitialiseSettings ends
@@ -258,18 +255,16 @@ namespace ABECostMapper
 
         public static DataObject FindObjectIter(string name, Dictionary<string, DataObject> colObj)
         {
-            DataObject refDataObject = new DataObject();
+            DataObject refDataObject = null;
 
             try
             {
-                refDataObject = null;
                 foreach (var item in colObj)
                 {
                     // The comparison ignores case, unlike FindObject. A null Name is caught below
                     // and ends the search with null.
                     if (item.Value.Name.ToUpper() == name.ToUpper())
                     {
-                        refDataObject = new DataObject();
                         refDataObject = item.Value;
                         break;
                     }

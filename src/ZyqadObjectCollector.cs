@@ -46,10 +46,7 @@ namespace ABECostMapper
         public ZyqadObject GetObjectByDisplayName(string strDisplayName)
         {
             // If not found, return null
-            ZyqadObject ZyqObj = new ZyqadObject();
-            // The object created above is discarded; when nothing matches, the method returns
-            // null.
-            ZyqObj = null;
+            ZyqadObject ZyqObj = null;
 
             // This returns the first match only; duplicate names are not detected.
             foreach(KeyValuePair<int, ZyqadObject> item in zyqadObjects)

@@ -117,8 +117,6 @@ namespace ABECostMapper
             objCaseList.Items.Clear();
             objMappingList.Items.Clear();
 
-            int nCaseCount = dbCases.Length;
-
             // The case array is two-dimensional with the field in the first dimension and the case
             // in the second: row 1 holds the ID, row 2 the name.
             for (nExt = dbCases.GetLowerBound(1); nExt <= dbCases.GetUpperBound(1); nExt++)
@@ -135,7 +133,7 @@ namespace ABECostMapper
             //Creates a DB Case and returns the new CaseID from the DB
 
             if (Connected == false)
-                return (int)0;
+                return 0;
 
             // Returns 0 when not connected, so callers cannot tell that from a case the service
             // numbered 0.
@@ -165,11 +163,9 @@ namespace ABECostMapper
                                                                                         nCaseID,
                                                                                         "", System.Type.Missing);
 
-                double tempLowerBound = searchResults.GetLowerBound(1);
-                double tempUpperBound = searchResults.GetUpperBound(1);
                 // An empty search result has an upper bound below the lower bound, so the loop is
                 // skipped and 0 is still returned.
-                if ((int)searchResults.GetUpperBound(1) > -1)
+                if (searchResults.GetUpperBound(1) > -1)
                 {
                     {
                         for (iZyqadCount = searchResults.GetLowerBound(1); iZyqadCount <= searchResults.GetUpperBound(1); iZyqadCount++)
@@ -193,7 +189,7 @@ namespace ABECostMapper
                             try
                             {
                                 Array storedOIDs = (Array)searchResults.GetValue(4, iZyqadCount);
-                                if ((int)storedOIDs.GetUpperBound(0) > -1)
+                                if (storedOIDs.GetUpperBound(0) > -1)
                                 {
                                     // Later non-empty entries overwrite earlier ones, so the last
                                     // non-empty stored name wins.
@@ -216,7 +212,7 @@ namespace ABECostMapper
             {
                 // Returns 1 on any failure and 0 otherwise; objects created before the failure
                 // stay in the collector.
-                retGetZyqadObjects = (int)1;
+                retGetZyqadObjects = 1;
             }
 
             return retGetZyqadObjects;
@@ -483,7 +479,6 @@ namespace ABECostMapper
             {
                 bool Connected = false;
 
-                Connected = false;
                 try
                 {
                     if (objWorkSpace != null)
@@ -542,7 +537,7 @@ namespace ABECostMapper
 
                 // A cancelled logon clears the workspace, after which Connected is false and most
                 // methods return early.
-                if (objGlobals.ShowLogonDialog(objWorkSpace, (long)0) == false)
+                if (objGlobals.ShowLogonDialog(objWorkSpace, 0) == false)
                 {
                     objWorkSpace = null;
                     objMappingService = null;
@@ -672,7 +667,7 @@ namespace ABECostMapper
 
             // The lock argument is always null and the two counters always 0; the result is always
             // true whatever the rule does.
-            objGenericService.RunKBRule(strRuleName, objWorkSpace, Handle, (int)0, (int)0, nLock);
+            objGenericService.RunKBRule(strRuleName, objWorkSpace, Handle, 0, 0, nLock);
 
             return true;
         }
