@@ -475,8 +475,8 @@ namespace ABECostMapper
                         objZyqad = g_objZyqadObjects[Convert.ToInt32(sZyqadColKey)];
                         if ((objTool != null) && (objZyqad != null))
                         {
-                            // Passes 0 as nLoad, so a mapping rebuilt here carries load action 0.
-                            ValidateMappedObject(objZyqad, objTool, m_strCostName, m_strDbName, 0, g_objZyqadObjects, g_objToolObjects, g_objMappedObjects);
+                            // A mapping rebuilt here carries the plain mapped action.
+                            ValidateMappedObject(objZyqad, objTool, m_strCostName, m_strDbName, MappedObject.ACTION_MAPPED_EXISTING, g_objZyqadObjects, g_objToolObjects, g_objMappedObjects);
                         }
                     }
                 }

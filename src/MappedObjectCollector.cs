@@ -136,7 +136,7 @@ namespace ABECostMapper
                 }
 
                 // Creat hash key
-                if (iAction == 1 || CostMapper.g_nTransferDirection == CostMapper.enumXferDirection.ImportToZyqad)
+                if (iAction == MappedObject.ACTION_CREATE_ICARUS_OBJECT_NOT_MAPPING || CostMapper.g_nTransferDirection == CostMapper.enumXferDirection.ImportToZyqad)
                 {
                     strKey = strToolColKey + "|" + strZyqadColKey;
                 }
