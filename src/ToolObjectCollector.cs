@@ -90,8 +90,8 @@ namespace ABECostMapper
         {
             // Creates, sets and returns a new object.
             ToolObject p = new ToolObject();
-            // Keys run from 1 and follow the highest key in use, so a key freed by a Remove is
-            // not reused; with keys 1,2,3 and 2 removed, the next key is "4".
+            // Keys run from 1 and follow the highest key in use, so a new key never collides with
+            // one still in use; with keys 1,2,3 and 2 removed, the next key is "4".
             string strKey = (toolObjects.Keys.DefaultIfEmpty().Max() + 1).ToString();
 
             p.Name = strTagNumber;
