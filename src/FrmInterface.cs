@@ -112,6 +112,7 @@ namespace ABECostMapper
                     g_objZyqadWorkgroup.GetDbCases(lstCases, lstMappingCases);
                 }
             }
+            frmInput.Dispose();
         }
 
         // Loads the chosen case for the chosen direction: cost items, workspace objects and the
